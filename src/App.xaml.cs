@@ -22,6 +22,32 @@ namespace AlienFXGUI
             app.Run();
         }
 
+        /// <summary>
+        /// Opens MainForm from the command line: pluginId, device names and zone names, the names
+        /// separated by ';'. The exit code is 0 when OK was pressed and 1 otherwise.
+        /// </summary>
+        protected override void OnStartup(StartupEventArgs e)
+        {
+            base.OnStartup(e);
+
+            // Otherwise closing the dialog ends the application with 0 before Shutdown is called.
+            ShutdownMode = ShutdownMode.OnExplicitShutdown;
+
+            MainForm mainForm;
+            try
+            {
+                mainForm = new MainForm(int.Parse(e.Args[0]), e.Args[1].Split(';'), e.Args[2].Split(';'));
+            }
+            catch (InvalidOperationException)
+            {
+                // An unknown pluginId sets DialogResult = false before the window is shown.
+                Shutdown(1);
+                return;
+            }
+
+            Shutdown(mainForm.ShowDialog() == true ? 0 : 1);
+        }
+
         #endregion Methods region
     }
 }
