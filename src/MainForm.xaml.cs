@@ -264,6 +264,17 @@ namespace AlienFXGUI
             }
         }
 
+        private void _comboBoxDevices_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            if (e.RemovedItems.Count > 0)
+            {
+                // The device being left must be saved before its zones leave the screen. The octave
+                // handler, given no octave to leave, then shows the chosen device's zones.
+                UpdateSelection(_comboBoxOctaves.SelectedIndex, _comboBoxDevices.Items.IndexOf(e.RemovedItems[0]));
+                _comboBoxOctaves_SelectionChanged(_comboBoxOctaves, new SelectionChangedEventArgs(e.RoutedEvent, new object[0], new object[0]));
+            }
+        }
+
         private void _colorRadioButton_Checked(object sender, RoutedEventArgs e)
         {
             _selectedColorRadioButton = (RadioButton)sender;
