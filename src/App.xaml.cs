@@ -33,18 +33,7 @@ namespace AlienFXGUI
             // Otherwise closing the dialog ends the application with 0 before Shutdown is called.
             ShutdownMode = ShutdownMode.OnExplicitShutdown;
 
-            MainForm mainForm;
-            try
-            {
-                mainForm = new MainForm(int.Parse(e.Args[0]), e.Args[1].Split(';'), e.Args[2].Split(';'));
-            }
-            catch (InvalidOperationException)
-            {
-                // An unknown pluginId sets DialogResult = false before the window is shown.
-                Shutdown(1);
-                return;
-            }
-
+            MainForm mainForm = new MainForm(int.Parse(e.Args[0]), e.Args[1].Split(';'), e.Args[2].Split(';'));
             Shutdown(mainForm.ShowDialog() == true ? 0 : 1);
         }
 

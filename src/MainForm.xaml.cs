@@ -96,8 +96,9 @@ namespace AlienFXGUI
             else
             {
                 // Any other plugin id stops setup here, before the registry is read and before an
-                // octave is selected.
-                DialogResult = false;
+                // octave is selected. DialogResult can be set only once the dialog is shown, so the
+                // dialog closes with false as soon as it is loaded.
+                Loaded += delegate { DialogResult = false; };
                 return;
             }
 
