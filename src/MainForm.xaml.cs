@@ -247,12 +247,12 @@ namespace AlienFXGUI
                 for (int zoneIndex = 0; zoneIndex < _listBoxZones.Items.Count; zoneIndex++)
                 {
 
-                    if ((_selectionArray[_comboBoxOctaves.SelectedIndex, _comboBoxDevices.SelectedIndex, zoneIndex] & (uint)0xFF000000) > 0)
+                    if ((_selectionArray[_comboBoxOctaves.SelectedIndex, _comboBoxDevices.SelectedIndex, zoneIndex] & 0xFF000000) > 0)
                     {
                         _listBoxZones.SelectedItems.Add(_listBoxZones.Items[zoneIndex]);
                         // The last selected zone decides the checked colour. For example,
                         // 0xFF8500A7 gives "color_8500A7", since X6 writes six uppercase digits.
-                        colorRadioButtonString = "color_" + (_selectionArray[_comboBoxOctaves.SelectedIndex, _comboBoxDevices.SelectedIndex, zoneIndex] & (uint)0xFFFFFF).ToString("X6");
+                        colorRadioButtonString = "color_" + (_selectionArray[_comboBoxOctaves.SelectedIndex, _comboBoxDevices.SelectedIndex, zoneIndex] & 0xFFFFFF).ToString("X6");
                     }
                 }
 
